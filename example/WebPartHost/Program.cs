@@ -47,7 +47,7 @@ namespace WebPartHost
 			try
 			{
 				if (path.StartsWith(ResourcePath))
-					return File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CustomPropertyWebPart).Assembly.Location),
+					return File.ReadAllText(Path.Combine(Path.GetDirectoryName(new Uri(typeof(CustomPropertyWebPart).Assembly.CodeBase).LocalPath),
 						Path.GetFileName(path)));
 				var output = new StringWriter();
 				var context = new HttpContext(new Request(method, path, contentType, body, output));
