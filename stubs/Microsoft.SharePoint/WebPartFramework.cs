@@ -1,6 +1,8 @@
 // Stand-in for SharePoint's web part framework (Microsoft.SharePoint.dll), which no registry serves.
 // It holds only what CustomPropertyWebPart and the example host call; the page itself is the host's.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Web;
 using System.Web.UI;
 
@@ -67,7 +69,45 @@ namespace Microsoft.SharePoint.WebPartPages
 	// SharePoint's standard pane; nothing of it is called here.
 	public class WebPartToolPart : ToolPart { }
 
-	public class CustomPropertyToolPart : ToolPart { }
+	// The pane for the selected part's browsable properties that carry a friendly name.
+	public class CustomPropertyToolPart : ToolPart
+	{
+		IEnumerable<PropertyDescriptor> Properties()
+		{
+			foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(ParentToolPane.SelectedWebPart))
+				if (property.IsBrowsable && property.Attributes[typeof(FriendlyNameAttribute)] != null)
+					yield return property;
+		}
+
+		protected override void RenderToolPart(HtmlTextWriter output)
+		{
+			WebPart part = ParentToolPane.SelectedWebPart;
+			output.Write("<table>");
+			foreach (PropertyDescriptor property in Properties())
+			{
+				string name = UniqueID + property.Name;
+				output.Write("<tr><td>" + HttpUtility.HtmlEncode(((FriendlyNameAttribute)property.Attributes[typeof(FriendlyNameAttribute)]).Name)
+					+ "</td><td><input name=\"" + name + "\" type=\"text\" value=\""
+					+ HttpUtility.HtmlAttributeEncode(property.Converter.ConvertToString(property.GetValue(part))) + "\">");
+				string builder = property.Attributes[typeof(HtmlDesignerAttribute)] == null ? null : part.GetCustomBuilder(property.Name);
+				if (builder != null)
+					output.Write("<input type=\"button\" value=\"...\" onclick=\"window.open('"
+						+ HttpUtility.HtmlAttributeEncode(builder + "?" + name) + "')\">");
+				output.Write("</td></tr>");
+			}
+			output.Write("</table>");
+		}
+
+		public override void ApplyChanges()
+		{
+			foreach (PropertyDescriptor property in Properties())
+			{
+				string value = Page.Request.Form[UniqueID + property.Name];
+				if (value != null)
+					property.SetValue(ParentToolPane.SelectedWebPart, property.Converter.ConvertFromString(value));
+			}
+		}
+	}
 
 	public class ToolPane : Control
 	{
