@@ -9,11 +9,11 @@ namespace CustomPropertyWebPart.Tests
 {
 	public class HostTests
 	{
-		static string Get()
+		static string Get(string path = "/", int expectedStatus = 200)
 		{
 			int status;
-			string page = Program.Serve("GET", "/", null, new byte[0], "alice", out status);
-			Assert.Equal(200, status);
+			string page = Program.Serve("GET", path, null, new byte[0], "alice", out status);
+			Assert.Equal(expectedStatus, status);
 			return page;
 		}
 
@@ -73,13 +73,8 @@ namespace CustomPropertyWebPart.Tests
 			MatchCollection buttons = Regex.Matches(page, "window.open\\('/wpresources/CustomPropertyWebPart/colorbuilder.htm\\?\\w+?(My\\w+)'\\)");
 			Assert.Equal(new[] { "MyString", "MyEnum" }, buttons.Cast<Match>().Select(button => button.Groups[1].Value));
 			Assert.DoesNotContain("MyStringforToolPart", page);
-
-			int status;
-			string builder = Program.Serve("GET", "/wpresources/CustomPropertyWebPart/colorbuilder.htm", null, new byte[0], "alice", out status);
-			Assert.Equal(200, status);
-			Assert.Contains("pick('Blue')", builder);
-			Program.Serve("GET", "/wpresources/CustomPropertyWebPart/missing.htm", null, new byte[0], "alice", out status);
-			Assert.Equal(500, status);
+			Assert.Contains("pick('Blue')", Get("/wpresources/CustomPropertyWebPart/colorbuilder.htm"));
+			Get("/wpresources/CustomPropertyWebPart/missing.htm", 500);
 		}
 	}
 }
