@@ -334,13 +334,13 @@ namespace MyWebParts
 		public override ToolPart[] GetToolParts()
 		{
 			ToolPart[] toolparts = new ToolPart[3];
-			WebPartToolPart wptp = new WebPartToolPart();
-			CustomPropertyToolPart custom = new CustomPropertyToolPart();
-			CustomToolPart custom2 = new CustomToolPart();
+			WebPartToolPart webPartToolPart = new WebPartToolPart();
+			CustomPropertyToolPart customPropertyToolPart = new CustomPropertyToolPart();
+			CustomToolPart customToolPart = new CustomToolPart();
 
-			toolparts[0] = wptp;
-			toolparts[1] = custom;
-			toolparts[2] = custom2;
+			toolparts[0] = webPartToolPart;
+			toolparts[1] = customPropertyToolPart;
+			toolparts[2] = customToolPart;
 
 			return toolparts;
 
